@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class Follower : MonoBehaviour
+{
+    [SerializeField]
+    private Transform transformToFollow_;
+
+    [SerializeField]
+    private SoftMover mover_;
+
+    private void Update()
+    {
+        // The target is set in Update and the mover steps in LateUpdate, after other scripts have
+        // moved the followed transform.
+        mover_.TargetPosition = transformToFollow_.position;
+    }
+
+    private void LateUpdate()
+    {
+        mover_.LateUpdate(Time.deltaTime);
+    }
+}
