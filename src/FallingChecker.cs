@@ -31,7 +31,7 @@ public class FallingChecker : MonoBehaviour
 			transformToCheck = transform;
 		}
 
-		lastPosition_ = transform.position;
+		lastPosition_ = transformToCheck.position;
 	}
 
 	private void LateUpdate()
