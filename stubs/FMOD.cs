@@ -15,17 +15,13 @@ namespace FMOD.Studio
 {
     public enum STOP_MODE
     {
-        ALLOWFADEOUT,
-        IMMEDIATE
+        ALLOWFADEOUT
     }
 
     public enum PLAYBACK_STATE
     {
         PLAYING,
-        SUSTAINING,
-        STOPPED,
-        STARTING,
-        STOPPING
+        STOPPED
     }
 
     /// <summary>

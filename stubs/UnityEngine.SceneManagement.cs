@@ -37,8 +37,7 @@ namespace UnityEngine.SceneManagement
 
     public enum UnloadSceneOptions
     {
-        None,
-        UnloadAllEmbeddedSceneObjects
+        None
     }
 
     public struct LoadSceneParameters
