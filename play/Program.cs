@@ -8,6 +8,7 @@ using FMOD;
 using FMOD.Studio;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
 
 public static class Program
 {
@@ -31,7 +32,7 @@ public static class Program
         {
             Print("section loaded");
             started = true;
-            over = UnityEngine.Object.FindObjectOfType<PlayerInput>() == null;
+            over = Object.FindObjectOfType<PlayerInput>() == null;
         };
         DistanceTraveled.OnPercentChanged.AddListener(percent => Show("percent", $"travelled {(int)(percent / 10) * 10}%"));
         King.OnKingDeath += () => Print("the King is dead");
@@ -123,8 +124,8 @@ public static class Program
     /// </summary>
     private static void Move(bool fall)
     {
-        Transform player = UnityEngine.Object.FindObjectOfType<PlayerInput>().transform;
-        Transform king = UnityEngine.Object.FindObjectOfType<King>().transform;
+        Transform player = Object.FindObjectOfType<PlayerInput>().transform;
+        Transform king = Object.FindObjectOfType<King>().transform;
         if (fall && player.position.x <= FinishX / 2 && king.parent != null)
         {
             king.SetParent(null);
@@ -137,24 +138,24 @@ public static class Program
         player.position = new Vector3(Math.Max(FinishX, player.position.x - WalkSpeed * FrameTime), player.position.y);
         if (player.position.x <= FinishX)
         {
-            UnityEngine.Object.FindObjectOfType<ZoneFinish>().gameObject.SendMessage("OnTriggerEnter2D", player.GetComponent<Collider2D>());
+            Object.FindObjectOfType<ZoneFinish>().gameObject.SendMessage("OnTriggerEnter2D", player.GetComponent<Collider2D>());
         }
     }
 
     private static void Report()
     {
-        King king = UnityEngine.Object.FindObjectOfType<King>();
+        King king = Object.FindObjectOfType<King>();
         if (king == null)
         {
             return;
         }
-        DeathAnimation death = UnityEngine.Object.FindObjectOfType<DeathAnimation>();
-        GameObject dust = UnityEngine.Object.FindObjectOfType<PlayerInput>().transform.Find("Dust").gameObject;
+        DeathAnimation death = Object.FindObjectOfType<DeathAnimation>();
+        GameObject dust = Object.FindObjectOfType<PlayerInput>().transform.Find("Dust").gameObject;
         Show("King", king.GetComponent<SpriteRenderer>().color == death.colorFlashing ? "the King flashes" : "the King looks as before");
         Show("dust", dust.activeSelf && dust.GetComponent<SpriteRenderer>().enabled ? "dust shown" : "dust hidden");
-        RESULT result = UnityEngine.Object.FindObjectOfType<SoundGame>().soundGameplayMusic.instance.getPlaybackState(out PLAYBACK_STATE state);
+        RESULT result = Object.FindObjectOfType<SoundGame>().soundGameplayMusic.instance.getPlaybackState(out PLAYBACK_STATE state);
         Show("music", result == RESULT.OK && state == PLAYBACK_STATE.PLAYING ? "music playing" : "music stopped");
-        Show("camera", UnityEngine.Object.FindObjectOfType<CinemachineVirtualCamera>().Follow != null ? "camera follows the King" : "camera no longer follows");
+        Show("camera", Object.FindObjectOfType<CinemachineVirtualCamera>().Follow != null ? "camera follows the King" : "camera no longer follows");
     }
 
     private static void Show(string what, string text)
