@@ -371,6 +371,7 @@ namespace UnityEngine
             }
             gameObject.destroyed_ = true;
             objects_.Remove(gameObject);
+            coroutines_.RemoveAll(c => c.owner_.gameObject == gameObject);
         }
 
         /// <summary>
