@@ -26,8 +26,9 @@ public class Level
     {
         this.name = name;
         this.section = levelSection;
-        // Each new Level registers itself in the static list, including field initializers of
-        // every SceneChanger instance, so duplicates build up.
+        // Each new Level registers itself in the static list and replaces an earlier one of the same
+        // name, such as those of another SceneChanger instance's field initializers.
+        SceneChanger.levels.RemoveAll(level => level.name == name);
         SceneChanger.levels.Add(this);
     }
 

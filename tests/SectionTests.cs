@@ -24,6 +24,7 @@ public class SectionTests : World
         SceneChanger.OnSceneChangerLoaded.AddListener(changer => handedOver = changer);
         SceneChanger.OnLevelsLoaded += () => readyWhenRaised = SceneChanger.asyncOperations.Count == 0 && Array.TrueForAll(GameScenes, Loaded);
         SceneChanger.OnULevelsLoaded.AddListener(() => raised++);
+        new Level("TestScene", TypeLevelSection.Game);
 
         SceneChanger changer = Open("TestScene");
 
@@ -33,6 +34,7 @@ public class SectionTests : World
         Assert.All(GameScenes, name => Assert.Equal(1, loads_[name]));
         Assert.True(changer.sceneLevel.isLoaded);
         Assert.Equal(SceneManager.GetSceneByName("TestScene"), changer.sceneLevel.scene);
+        Assert.Single(SceneChanger.levelsLoaded, level => level.name == "TestScene");
         Assert.True(readyWhenRaised);
         Assert.Equal(1, raised);
     }
