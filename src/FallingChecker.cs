@@ -26,7 +26,7 @@ public class FallingChecker : MonoBehaviour
 
 	private void Awake()
 	{
-		if (transformToCheck is null)
+		if (transformToCheck == null)
 		{
 			transformToCheck = transform;
 		}

@@ -59,7 +59,7 @@ public class Level
     }
 
     /// <summary>
-    /// An empty name matches every root object; with findInChilds every root is checked, and a
+    /// An empty name matches every root object; with findInChilds every root is searched, and a
     /// named child is found by a direct path below the root.
     /// </summary>
     public T GetComponent<T>(string nameGameObject = "", bool findInChilds = false)
@@ -72,8 +72,8 @@ public class Level
         {
             if (nameGameObject == "" || item.name == nameGameObject || findInChilds)
             {
-                component = item.GetComponent<T>();
-                if (component != null)
+                component = nameGameObject == "" || item.name == nameGameObject ? item.GetComponent<T>() : default;
+                if (component as Object != null)
                 {
                     return component;
                 }
@@ -94,7 +94,7 @@ public class Level
                 if (findInChilds && nameGameObject == "")
                 {
                     component = item.GetComponentInChildren<T>();
-                    if (component != null)
+                    if (component as Object != null)
                     {
                         return component;
                     }

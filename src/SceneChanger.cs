@@ -244,7 +244,7 @@ public class SceneChanger : MonoBehaviour
             if (nameGameObject == "" || item.name == nameGameObject)
             {
                 component = item.GetComponent<T>();
-                if (component != null)
+                if (component as UnityEngine.Object != null)
                 {
                     return component;
                 }

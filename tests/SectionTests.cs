@@ -113,6 +113,7 @@ public class SectionTests : World
         Assert.NotNull(level.GetComponent<PlayerInput>("Pile"));
         Assert.Null(level.GetComponent<King>("King"));
         Assert.NotNull(level.GetComponent<King>("King", true));
+        Assert.Same(Find<King>().transform, level.GetComponent<Transform>("King", true));
         Assert.NotNull(level.GetComponent<DustEffects>("", true));
         Assert.NotNull(SceneChanger.GetComponent<ZoneFinish>(level, "ZoneFinish"));
         Assert.Null(SceneChanger.GetComponent<ZoneFinish>(level, "Game"));
