@@ -12,6 +12,10 @@ public class CameraFollowerStopper : MonoBehaviour
     {
         King.OnKingDeath += OnKingDeathHandler;
     }
+    private void OnDestroy()
+    {
+        King.OnKingDeath -= OnKingDeathHandler;
+    }
     /// <summary>
     /// Clearing Follow freezes the camera where the death happened instead of tracking the falling
     /// body.

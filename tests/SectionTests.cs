@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -97,6 +98,11 @@ public class SectionTests : World
         Assert.True(level.scene.IsValid());
         Assert.NotEmpty(level.scene.GetRootGameObjects());
         Assert.All(level.scene.GetRootGameObjects(), root => Assert.False(root.activeSelf));
+        Delegate deaths = (Delegate)typeof(King).GetField("OnKingDeath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        foreach (CameraFollowerStopper stopper in Array.ConvertAll(deaths.GetInvocationList(), handler => handler.Target).OfType<CameraFollowerStopper>())
+        {
+            Assert.Contains(stopper.gameObject, level.scene.GetRootGameObjects());
+        }
     }
 
     [Fact]
