@@ -10,13 +10,14 @@ public class Follower : MonoBehaviour
 
     private void Update()
     {
-        // The target is set in Update and the mover steps in LateUpdate, after other scripts have
-        // moved the followed transform.
+        // The target is set in Update and taken again in LateUpdate, after other scripts have moved
+        // the followed transform, just before the mover steps.
         mover_.TargetPosition = transformToFollow_.position;
     }
 
     private void LateUpdate()
     {
+        mover_.TargetPosition = transformToFollow_.position;
         mover_.LateUpdate(Time.deltaTime);
     }
 }

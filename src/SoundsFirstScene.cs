@@ -11,6 +11,7 @@ public class SoundsFirstScene : MonoBehaviour
     void Start()
     {
 		soundClickS.Load();
+		soundClick?.instance.release();
 		soundClick = soundClickS;
     }
 }
