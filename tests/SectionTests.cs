@@ -99,7 +99,7 @@ public class SectionTests : World
         Assert.NotEmpty(level.scene.GetRootGameObjects());
         Assert.All(level.scene.GetRootGameObjects(), root => Assert.False(root.activeSelf));
         Delegate deaths = (Delegate)typeof(King).GetField("OnKingDeath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        foreach (CameraFollowerStopper stopper in Array.ConvertAll(deaths.GetInvocationList(), handler => handler.Target).OfType<CameraFollowerStopper>())
+        foreach (CameraFollowerStopper stopper in deaths.GetInvocationList().Select(handler => handler.Target).OfType<CameraFollowerStopper>())
         {
             Assert.Contains(stopper.gameObject, level.scene.GetRootGameObjects());
         }
