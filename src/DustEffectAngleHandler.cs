@@ -27,12 +27,12 @@ public class DustEffectAngleHandler : MonoBehaviour
 
         updateTime = UPDATE_TIME_;
 
-        Vector3 offest = transform.position - lastPosition_;
-        offest.Normalize();
+        Vector3 offset = transform.position - lastPosition_;
+        offset.Normalize();
         // The arc cosine gives 0 to 180 degrees; the sign of y sets the lower half. When the
         // object has not moved the normalized offset is zero and the angle becomes 90.
-        float angle = Mathf.Acos(offest.x) * Mathf.Rad2Deg;
-        angle = offest.y > 0? angle : -angle;
+        float angle = Mathf.Acos(offset.x) * Mathf.Rad2Deg;
+        angle = offset.y > 0? angle : -angle;
         transform.rotation = Quaternion.Euler(0, 0, angle);
         lastPosition_ = transform.position;
     }
